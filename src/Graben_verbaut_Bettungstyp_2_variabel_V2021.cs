@@ -143,7 +143,7 @@ namespace Subassembly
                 if (cr.Errors.HasErrors)
                 {
                     // Compiler messages are appended to help diagnose a bad template.
-                    throw new ApplicationException("Failed to compile assembly from source!" + cr.Errors.ToString());
+                    throw new ApplicationException("Failed to compile assembly from source!" + Environment.NewLine + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<object>(cr.Errors)));
                 }
             }
         }
