@@ -67,13 +67,8 @@ namespace Subassembly
                 if (writeTimeDll < writeTimeTemplate)
                     needCompile = true;
             }
-            else
-            {
-                // When the helper library exists but no template is found, the method returns
-                // before InitializeMethods, so nothing is loaded and every public method then
-                // fails on a null MethodInfo.
-                return;
-            }
+            // When the helper library exists but no template is found, the existing library is
+            // loaded as it is.
             
             if(needCompile)
             {
@@ -106,8 +101,8 @@ namespace Subassembly
                 // LoadFrom locks the file for the life of the process, so a later rebuild in the
                 // same process cannot overwrite it.
                 Assembly assem = Assembly.LoadFrom(dllFile);
-                // The throwOnError flag makes a missing type land in the catch, leaving all
-                // members null instead of half-set.
+                // The throwOnError flag makes a missing type land in the catch before any
+                // member is set.
                 Type type = assem.GetType("Autodesk.SubassemblyComposer.CivilRuntime.Graben_verbaut_Bettungstyp_2_variabel_V2021", true);
                 _DrawMethod = type.GetMethod("Draw");
                 _GetLogicalNamesMethod = type.GetMethod("GetLogicalNames");
@@ -117,9 +112,9 @@ namespace Subassembly
                 // AmbiguousMatchException and a missing one yields null.
                 _subassemblyProxy = Activator.CreateInstance(type);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // do not throw exception 
+                throw new ApplicationException("Failed to load the helper library " + dllFile, e);
             }
         }
 

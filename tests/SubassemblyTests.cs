@@ -71,6 +71,16 @@ public class SubassemblyTests : IDisposable
     }
 
     [Fact]
+    public void ExistingHelperIsLoadedWhenNoTemplateIsFound()
+    {
+        Run("Draw");
+        File.Delete(Template);
+        var (exitCode, output) = Run("Draw");
+        Assert.Equal(0, exitCode);
+        Assert.Contains("Draw: ", output);
+    }
+
+    [Fact]
     public void TemplateThatDoesNotCompileFailsWithTheCompilerMessageAndLeavesNoHelper()
     {
         File.AppendAllText(Template, "stray");
