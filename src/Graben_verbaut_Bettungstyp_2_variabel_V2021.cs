@@ -45,12 +45,12 @@ namespace Subassembly
             _GetLogicalNamesMethod = null;
             _GetInputParametersMethod = null;
             _GetOutputParametersMethod = null;      
-            string currentDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            string assemblyDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             // The library sits beside this assembly, while the template is looked up beside the
             // host executable, so the two folders can differ.
-            string outputDLLFile = Path.Combine(currentDirectory, "538191dcdd604431b49d58bd42b3bbc1_Proxy.dll");
-            string workingDirectory = Path.GetDirectoryName(Application.ExecutablePath);
-            string templateFile = Path.Combine(workingDirectory, "ProxyDllTemplate.tpl");
+            string outputDLLFile = Path.Combine(assemblyDirectory, "538191dcdd604431b49d58bd42b3bbc1_Proxy.dll");
+            string hostDirectory = Path.GetDirectoryName(Application.ExecutablePath);
+            string templateFile = Path.Combine(hostDirectory, "ProxyDllTemplate.tpl");
             bool needCompile = false;
             // A missing helper library always forces a build, even without a template; ReadAllText
             // then throws, which escapes the static constructor as a TypeInitializationException.
