@@ -78,8 +78,7 @@ namespace Subassembly
                 string proxyCode = templateCodes.Replace("%SubassemblyClassName_Proxy%", "Graben_verbaut_Bettungstyp_2_variabel_V2021");
                 proxyCode = proxyCode.Replace("%XamlFileName_Proxy%", "538191dcdd604431b49d58bd42b3bbc1");
                 proxyCode = proxyCode.Replace("%Version_Proxy%", "13.2.1758.0");
-                string winForms = "System.Windows.Forms.dll";
-                string[] assembliesReferenced = { winForms, "Microsoft.CSharp.dll", "System.dll" };
+                string[] assembliesReferenced = { "System.Windows.Forms.dll", "Microsoft.CSharp.dll", "System.dll" };
                 // The old library is deleted before compiling, so a failed compile leaves no
                 // library behind and the next load attempt rebuilds from the template.
                 if(File.Exists(outputDLLFile))
